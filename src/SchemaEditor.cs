@@ -447,11 +447,11 @@ public class SchemaEditor : FendaRaComponentBase
     /// </summary>
     private SchemaDropItem CreateDropItemDromDropInfo(MudItemDropInfo<SchemaDropItem> dropItem)
     {
-        // Containers and steppers get their own drop zone id. A new GUID per instance keeps nested
+        // Containers and multi-containers get their own drop zone id. A new GUID per instance keeps nested
         // zones distinguishable, for example "Containers_" followed by a GUID.
         SchemaDropItem newItem = dropItem.Item.Component.Type switch
         {
-            FormComponentType.ContainerComponent or FormComponentType.StepperComponent =>
+            FormComponentType.ContainerComponent or FormComponentType.MultiContainerComponent =>
                 new ContainerSchemaDropItem(dropItem.Item.Component.GetType().CreateSchemaComponent(), dropItem.DropzoneIdentifier, $"Containers_{Guid.NewGuid()}"),
             _ => 
                 new SchemaDropItem(dropItem.Item.Component.GetType().CreateSchemaComponent(), dropItem.DropzoneIdentifier)
@@ -521,11 +521,11 @@ public class SchemaEditor : FendaRaComponentBase
             builder.CloseComponent();
         }
 
-        builder.OpenComponent<MudList>(16);
-        builder.AddAttribute(17, nameof(MudList.Dense), true);
-        builder.AddAttribute(18, nameof(MudList.Clickable), true);
-        builder.AddAttribute(19, nameof(MudList.Class), "d-flex flex-column flex-grow-1 py-0");
-        builder.AddAttribute(20, nameof(MudList.ChildContent), WorkspaceContent);
+        builder.OpenComponent<MudList<string>>(16);
+        builder.AddAttribute(17, nameof(MudList<string>.Dense), true);
+        builder.AddAttribute(18, nameof(MudList<string>.ReadOnly), false);
+        builder.AddAttribute(19, nameof(MudList<string>.Class), "d-flex flex-column flex-grow-1 py-0");
+        builder.AddAttribute(20, nameof(MudList<string>.ChildContent), WorkspaceContent);
         builder.CloseComponent();
     };
 
@@ -544,10 +544,10 @@ public class SchemaEditor : FendaRaComponentBase
         builder.AddAttribute(1, nameof(MudDrawerHeader.ChildContent), DrawerTitle(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Toolbox)));
         builder.CloseComponent();
 
-        builder.OpenComponent<MudList>(2);
-        builder.AddAttribute(3, nameof(MudList.Clickable), false);
-        builder.AddAttribute(4, nameof(MudList.Dense), true);
-        builder.AddAttribute(5, nameof(MudList.ChildContent), (RenderFragment)(listBuilder =>
+        builder.OpenComponent<MudList<string>>(2);
+        builder.AddAttribute(3, nameof(MudList<string>.ReadOnly), true);
+        builder.AddAttribute(4, nameof(MudList<string>.Dense), true);
+        builder.AddAttribute(5, nameof(MudList<string>.ChildContent), (RenderFragment)(listBuilder =>
         {
             listBuilder.AddContent(0, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Containers), ContainersIcon, "Containers", true));
             listBuilder.AddContent(1, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Inputs), InputsIcon, "Inputs", false));
@@ -558,13 +558,13 @@ public class SchemaEditor : FendaRaComponentBase
 
     private RenderFragment ToolboxCategory(string text, string icon, string dropZone, bool isContainerCategory) => builder =>
     {
-        builder.OpenComponent<MudListItem>(0);
-        builder.AddAttribute(1, nameof(MudListItem.Text), text);
-        builder.AddAttribute(2, nameof(MudListItem.Icon), icon);
-        builder.AddAttribute(3, nameof(MudListItem.IconColor), Color.Primary);
-        builder.AddAttribute(4, nameof(MudListItem.Style), TextPrimaryStyle);
-        builder.AddAttribute(5, nameof(MudListItem.InitiallyExpanded), true);
-        builder.AddAttribute(6, nameof(MudListItem.NestedList), (RenderFragment)(nestedBuilder =>
+        builder.OpenComponent<MudListItem<string>>(0);
+        builder.AddAttribute(1, nameof(MudListItem<string>.Text), text);
+        builder.AddAttribute(2, nameof(MudListItem<string>.Icon), icon);
+        builder.AddAttribute(3, nameof(MudListItem<string>.IconColor), Color.Primary);
+        builder.AddAttribute(4, nameof(MudListItem<string>.Style), TextPrimaryStyle);
+        builder.AddAttribute(5, nameof(MudListItem<string>.Expanded), true);
+        builder.AddAttribute(6, nameof(MudListItem<string>.NestedList), (RenderFragment)(nestedBuilder =>
         {
             nestedBuilder.OpenComponent<MudDropZone<SchemaDropItem>>(0);
             // Toolbox zones never accept drops and cannot be reordered; items can only be dragged
@@ -576,21 +576,21 @@ public class SchemaEditor : FendaRaComponentBase
                 // Entries in the container category are disabled whenever no item in the list
                 // reports being a container. The same condition is used for the rendered list item
                 // below.
-                nestedBuilder.AddAttribute(3, nameof(MudDropZone<SchemaDropItem>.ItemIsDisabled), (Func<SchemaDropItem, bool>)(_ => !dropItems.Any(d => d.DropItemIsContainer())));
+                nestedBuilder.AddAttribute(3, nameof(MudDropZone<SchemaDropItem>.ItemDisabled), (Func<SchemaDropItem, bool>)(_ => !dropItems.Any(d => d.DropItemIsContainer())));
             }
             nestedBuilder.AddAttribute(4, nameof(MudDropZone<SchemaDropItem>.Identifier), dropZone);
             nestedBuilder.AddAttribute(5, nameof(MudDropZone<SchemaDropItem>.ItemsSelector), (Func<SchemaDropItem, bool>)(item => item.DropZone == dropZone));
             nestedBuilder.AddAttribute(6, nameof(MudDropZone<SchemaDropItem>.ItemRenderer), (RenderFragment<SchemaDropItem>)(context => itemBuilder =>
             {
-                itemBuilder.OpenComponent<MudListItem>(0);
-                itemBuilder.AddAttribute(1, nameof(MudListItem.Dense), true);
+                itemBuilder.OpenComponent<MudListItem<string>>(0);
+                itemBuilder.AddAttribute(1, nameof(MudListItem<string>.Dense), true);
                 if (isContainerCategory)
                 {
-                    itemBuilder.AddAttribute(2, nameof(MudListItem.Disabled), !dropItems.Any(d => d.DropItemIsContainer()));
+                    itemBuilder.AddAttribute(2, nameof(MudListItem<string>.Disabled), !dropItems.Any(d => d.DropItemIsContainer()));
                 }
-                itemBuilder.AddAttribute(3, nameof(MudListItem.Style), TextPrimaryStyle);
-                itemBuilder.AddAttribute(4, nameof(MudListItem.Text), ((ToolBoxSchemaDropItem)context).Name);
-                itemBuilder.AddAttribute(5, nameof(MudListItem.Icon), ((ToolBoxSchemaDropItem)context).Icon);
+                itemBuilder.AddAttribute(3, nameof(MudListItem<string>.Style), TextPrimaryStyle);
+                itemBuilder.AddAttribute(4, nameof(MudListItem<string>.Text), ((ToolBoxSchemaDropItem)context).Name);
+                itemBuilder.AddAttribute(5, nameof(MudListItem<string>.Icon), ((ToolBoxSchemaDropItem)context).Icon);
                 itemBuilder.CloseComponent();
             }));
             nestedBuilder.CloseComponent();
@@ -627,7 +627,7 @@ public class SchemaEditor : FendaRaComponentBase
     private RenderFragment WorkspaceContent => builder =>
     {
         builder.OpenComponent<MudToolBar>(0);
-        builder.AddAttribute(1, nameof(MudToolBar.DisableGutters), true);
+        builder.AddAttribute(1, nameof(MudToolBar.Gutters), false);
         builder.AddAttribute(2, nameof(MudToolBar.Dense), true);
         builder.AddAttribute(3, nameof(MudToolBar.ChildContent), ToolBarContent);
         builder.CloseComponent();
@@ -672,10 +672,10 @@ public class SchemaEditor : FendaRaComponentBase
             builder.AddAttribute(1, nameof(MudIconButton.Class), "ml-2");
             builder.AddAttribute(2, nameof(MudIconButton.Color), Color.Primary);
             builder.AddAttribute(3, nameof(MudIconButton.Icon), ToolboxToggleIcon);
-            builder.AddAttribute(4, nameof(MudIconButton.DisableElevation), true);
+            builder.AddAttribute(4, nameof(MudIconButton.DropShadow), false);
             builder.AddAttribute(5, nameof(MudIconButton.Variant), Variant.Filled);
             builder.AddAttribute(6, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => ToolboxOpened = !ToolboxOpened));
-            builder.AddAttribute(7, nameof(MudIconButton.Title), LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ToolBoxOpenClose));
+            builder.AddAttribute(7, "title", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ToolBoxOpenClose));
             builder.CloseComponent();
         }
 
@@ -685,11 +685,11 @@ public class SchemaEditor : FendaRaComponentBase
         builder.OpenComponent<MudIconButton>(9);
         builder.AddAttribute(10, nameof(MudIconButton.Icon), TestIcon);
         builder.AddAttribute(11, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, TestSchema));
-        builder.AddAttribute(12, nameof(MudIconButton.DisableElevation), true);
+        builder.AddAttribute(12, nameof(MudIconButton.DropShadow), false);
         builder.AddAttribute(13, nameof(MudIconButton.Disabled), SchemaComponent == null);
         builder.AddAttribute(14, nameof(MudIconButton.Class), "mr-2");
         builder.AddAttribute(15, nameof(MudIconButton.Variant), Variant.Outlined);
-        builder.AddAttribute(16, nameof(MudIconButton.Title), LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Test));
+        builder.AddAttribute(16, "title", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Test));
         builder.CloseComponent();
 
         builder.OpenComponent<MudIconButton>(17);
@@ -697,11 +697,11 @@ public class SchemaEditor : FendaRaComponentBase
         builder.AddAttribute(19, nameof(MudIconButton.Class), "mr-2");
         builder.AddAttribute(20, nameof(MudIconButton.Color), Color.Primary);
         builder.AddAttribute(21, nameof(MudIconButton.Variant), Variant.Filled);
-        builder.AddAttribute(22, nameof(MudIconButton.DisableElevation), true);
+        builder.AddAttribute(22, nameof(MudIconButton.DropShadow), false);
         // The two mode buttons are mutually exclusive: each one is disabled while its own mode is
         // active.
         builder.AddAttribute(23, nameof(MudIconButton.Disabled), jsonMode);
-        builder.AddAttribute(24, nameof(MudIconButton.Title), LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.JsonCodeMode));
+        builder.AddAttribute(24, "title", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.JsonCodeMode));
         builder.AddAttribute(25, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, SwitchToJsonOperationMode));
         builder.CloseComponent();
 
@@ -710,9 +710,9 @@ public class SchemaEditor : FendaRaComponentBase
         builder.AddAttribute(28, nameof(MudIconButton.Class), "mr-2");
         builder.AddAttribute(29, nameof(MudIconButton.Color), Color.Primary);
         builder.AddAttribute(30, nameof(MudIconButton.Variant), Variant.Filled);
-        builder.AddAttribute(31, nameof(MudIconButton.DisableElevation), true);
+        builder.AddAttribute(31, nameof(MudIconButton.DropShadow), false);
         builder.AddAttribute(32, nameof(MudIconButton.Disabled), !jsonMode);
-        builder.AddAttribute(33, nameof(MudIconButton.Title), LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.EditorMode));
+        builder.AddAttribute(33, "title", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.EditorMode));
         builder.AddAttribute(34, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, SwitchToEditorOperationMode));
         builder.CloseComponent();
 
@@ -727,11 +727,11 @@ public class SchemaEditor : FendaRaComponentBase
             builder.OpenComponent<MudIconButton>(37);
             builder.AddAttribute(38, nameof(MudIconButton.Class), "mr-2");
             builder.AddAttribute(39, nameof(MudIconButton.Variant), Variant.Filled);
-            builder.AddAttribute(40, nameof(MudIconButton.DisableElevation), true);
+            builder.AddAttribute(40, nameof(MudIconButton.DropShadow), false);
             builder.AddAttribute(41, nameof(MudIconButton.Icon), PropertyEditorToggleIcon);
             builder.AddAttribute(42, nameof(MudIconButton.Color), Color.Primary);
             builder.AddAttribute(43, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => PropertyEditorOpened = !PropertyEditorOpened));
-            builder.AddAttribute(44, nameof(MudIconButton.Title), LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.PropertyEditorOpenClose));
+            builder.AddAttribute(44, "title", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.PropertyEditorOpenClose));
             builder.CloseComponent();
         }
     };

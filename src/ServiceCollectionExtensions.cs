@@ -1,7 +1,6 @@
 using Velranex.Core.Extensions;
 using Velranex.Core.Models.Language;
 using Velranex.Core.Views;
-using Velranex.Core.Views.Models;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Editor.Views.EditorComponents;
 using Microsoft.Extensions.DependencyInjection;

@@ -41,7 +41,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             builder.AddAttribute(13, "Class", "ml-2 mr-2 mb-2 pa-3");
             builder.AddAttribute(14, "Variant", Variant.Filled);
             builder.AddAttribute(15, "Color", Color.Primary);
-            builder.AddAttribute(16, "DisableElevation", true);
+            builder.AddAttribute(16, "DropShadow", false);
             builder.AddAttribute(17, "ChildContent", (RenderFragment)(contentBuilder =>
             {
                 contentBuilder.AddContent(18, LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Enabled));
@@ -67,7 +67,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
         {
             (string Expression, string TrueResult)? allMandatoryInputsMustBeFilledJsSnippet = this.CreateAllMandatoryInputsMustBeFilledJsSnippet();
             List<(string Expression, string TrueResult)>? result = null;
-            // When no "all mandatory inputs filled" snippet can be built, the else branch is
+            // When no "all mandatory inputs filled" snippet can be built, the snippets are
             // passed as null rather than as an empty list.
             if (allMandatoryInputsMustBeFilledJsSnippet != null)
             {
@@ -75,9 +75,9 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             }
             
             (Core.Models.General.Popup.PopupDialogResult Result, ComponentLogic NewComponentLogic) = await OpenComponentLogicDialog(
-                prevComponentLogic: Component.Enabled,
-                showOnlyConditionally: false,
-                elseBranch: result);
+                componentLogic: Component.Enabled,
+                readOnly: false,
+                jsCodesnippets: result);
             
             if (Result is Core.Models.General.Popup.PopupDialogResult.Ok)
             {

@@ -17,7 +17,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
     /// Dialog that edits a grid of localized cell texts on a private clone and hands that clone
     /// back on Save, so the caller's CellValues stay untouched until it accepts the result.
     /// </summary>
-    public class CellValueDialog : ClinSysComponentBase
+    public class CellValueDialog : FendaRaComponentBase
     {
         [CascadingParameter] 
         private MudDialogInstance MudDialog { get; set; } = default!;
@@ -108,7 +108,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
                 if (!this.ReadOnly)
                 {
                     actionsBuilder.OpenComponent<MudButton>(22);
-                    actionsBuilder.AddAttribute(23, "DisableElevation", true);
+                    actionsBuilder.AddAttribute(23, "DropShadow", false);
                     actionsBuilder.AddAttribute(24, "Variant", Variant.Filled);
                     actionsBuilder.AddAttribute(25, "Color", Color.Primary);
                     actionsBuilder.AddAttribute(26, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Save));
@@ -119,7 +119,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
                     actionsBuilder.CloseComponent();
                 }
                 actionsBuilder.OpenComponent<MudButton>(29);
-                actionsBuilder.AddAttribute(30, "DisableElevation", true);
+                actionsBuilder.AddAttribute(30, "DropShadow", false);
                 actionsBuilder.AddAttribute(31, "Variant", Variant.Filled);
                 actionsBuilder.AddAttribute(32, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
                 actionsBuilder.AddAttribute(33, "ChildContent", (RenderFragment)(cancelBuilder =>

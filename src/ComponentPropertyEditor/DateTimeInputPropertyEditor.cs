@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
-using Velranex.Core.Shared.Extensions;
 using Velranex.Core.Views.Components.General;
 using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.RecursiveInput.Editor.Models.Language;
@@ -80,8 +79,8 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             builder.AddAttribute(26, "Style", $"color:{ApplicationData.ApplicationTheme.Palette.TextPrimary};");
             builder.AddAttribute(27, "Size", Size.Small);
             builder.AddAttribute(28, "Label", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.DefaultIsNow));
-            builder.AddAttribute(29, "Checked", Component.DefaultIsNow);
-            builder.AddAttribute(30, "CheckedChanged", EventCallback.Factory.Create<bool>(this, DefaultIsNowChanged));
+            builder.AddAttribute(29, "Value", Component.DefaultIsNow);
+            builder.AddAttribute(30, "ValueChanged", EventCallback.Factory.Create<bool>(this, DefaultIsNowChanged));
             builder.CloseComponent();
         }
 

@@ -35,7 +35,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             builder.AddAttribute(7, "Class", "ml-2 mr-2 mb-2 pa-3");
             builder.AddAttribute(8, "Color", Color.Primary);
             builder.AddAttribute(9, "Variant", Variant.Filled);
-            builder.AddAttribute(10, "DisableElevation", true);
+            builder.AddAttribute(10, "DropShadow", false);
             builder.AddAttribute(11, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, EditItems));
             builder.AddAttribute(12, "ChildContent", (RenderFragment)(content =>
                 content.AddContent(13, LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.SelectableItems))));

@@ -143,7 +143,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
                 builder.AddAttribute(25, "Class", "ml-2 mr-2 mb-2 pa-3");
                 builder.AddAttribute(26, "Variant", Variant.Filled);
                 builder.AddAttribute(27, "Color", Color.Primary);
-                builder.AddAttribute(28, "DisableElevation", true);
+                builder.AddAttribute(28, "DropShadow", false);
                 builder.AddAttribute(29, "ChildContent", (RenderFragment)(childBuilder =>
                 {
                     childBuilder.AddMarkupContent(30, LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Visible));

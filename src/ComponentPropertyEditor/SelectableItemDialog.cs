@@ -121,15 +121,15 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 					{
 						stack.OpenComponent<MudCheckBox<bool>>(28);
 						stack.AddAttribute(29, "Label", localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.DefaultSelected));
-						stack.AddAttribute(30, "Checked", defaultSelected);
-						stack.AddAttribute(31, "CheckedChanged", EventCallback.Factory.Create<bool>(this, selected => defaultSelected = selected));
+						stack.AddAttribute(30, "Value", defaultSelected);
+						stack.AddAttribute(31, "ValueChanged", EventCallback.Factory.Create<bool>(this, selected => defaultSelected = selected));
 						stack.CloseComponent();
 					}
 
 					stack.OpenComponent<MudButton>(32);
 					stack.AddAttribute(33, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenEnabledLogicDialog));
 					stack.AddAttribute(34, "Size", Size.Medium);
-					stack.AddAttribute(35, "DisableElevation", true);
+					stack.AddAttribute(35, "DropShadow", false);
 					stack.AddAttribute(36, "Color", Color.Primary);
 					stack.AddAttribute(37, "Variant", Variant.Filled);
 					stack.AddAttribute(38, "Class", "my-5");
@@ -140,7 +140,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 					stack.OpenComponent<MudButton>(42);
 					stack.AddAttribute(43, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenVisibleLogicDialog));
 					stack.AddAttribute(44, "Size", Size.Medium);
-					stack.AddAttribute(45, "DisableElevation", true);
+					stack.AddAttribute(45, "DropShadow", false);
 					stack.AddAttribute(46, "Color", Color.Primary);
 					stack.AddAttribute(47, "Variant", Variant.Filled);
 					stack.AddAttribute(48, "Class", "my-5");
@@ -151,7 +151,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 					stack.OpenComponent<MudIconButton>(52);
 					stack.AddAttribute(53, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, AddSelectableElement));
 					stack.AddAttribute(54, "Size", Size.Medium);
-					stack.AddAttribute(55, "DisableElevation", true);
+					stack.AddAttribute(55, "DropShadow", false);
 					stack.AddAttribute(56, "Color", Color.Tertiary);
 					stack.AddAttribute(57, "Variant", Variant.Filled);
 					stack.AddAttribute(58, "Class", "my-5");
@@ -239,7 +239,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 						cell.AddAttribute(119, "Size", Size.Small);
 						cell.AddAttribute(120, "Color", Color.Error);
 						cell.AddAttribute(121, "Variant", Variant.Outlined);
-						cell.AddAttribute(122, "DisableElevation", true);
+						cell.AddAttribute(122, "DropShadow", false);
 						// Each row captures its own item; removal is by reference, so only that
 						// instance is removed.
 						cell.AddAttribute(123, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => RemoveSelectebleItem(context)));
@@ -256,7 +256,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 				if (!ReadOnly)
 				{
 					actions.OpenComponent<MudButton>(125);
-					actions.AddAttribute(126, "DisableElevation", true);
+					actions.AddAttribute(126, "DropShadow", false);
 					actions.AddAttribute(127, "Variant", Variant.Filled);
 					actions.AddAttribute(128, "Color", Color.Primary);
 					actions.AddAttribute(129, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Save));
@@ -266,7 +266,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 				}
 
 				actions.OpenComponent<MudButton>(132);
-				actions.AddAttribute(133, "DisableElevation", true);
+				actions.AddAttribute(133, "DropShadow", false);
 				actions.AddAttribute(134, "Variant", Variant.Filled);
 				actions.AddAttribute(135, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Cancel));
 				actions.AddAttribute(136, "ChildContent", (RenderFragment)(text =>
@@ -352,11 +352,11 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
                 ["LanguageSelector"] = LanguageSelector
             };
 
-            var result = await popupService.ShowDialog<Core.Views.Components.ControlEditor.ComponentLogicDialog, ComponentLogic>(null, param);
+            var result = await popupService.ShowDialog<ComponentLogicDialog, ComponentLogic>(null, param);
 
             // Any result other than OK keeps the previous rule, so closing the logic dialog never
             // clears an existing rule.
-            if(result.Item1 == PopupDialogResult.OK)
+            if(result.Item1 == PopupDialogResult.Ok)
                 enabled = result.Item2;
         }
 
@@ -370,10 +370,10 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
                 ["LanguageSelector"] = LanguageSelector
             };
 
-            var result = await popupService.ShowDialog<Core.Views.Components.ControlEditor.ComponentLogicDialog, ComponentLogic>(null, param);
+            var result = await popupService.ShowDialog<ComponentLogicDialog, ComponentLogic>(null, param);
 
             // Any result other than OK keeps the previous visibility rule.
-            if (result.Item1 == PopupDialogResult.OK)
+            if (result.Item1 == PopupDialogResult.Ok)
                 visible = result.Item2;
         }
 

@@ -1,7 +1,6 @@
 using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Models.InputComponents;
-using Velranex.RecursiveInput.Models.Schema.SchemaComponents;
 using Velranex.RecursiveInput.Shared.IOrientableInput;
 using Velranex.RecursiveInput.Views.Editor.ComponentPropertyEditor;
 using Microsoft.AspNetCore.Components;

@@ -3,7 +3,6 @@ using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.Core.Views.Components.Language;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Models.InputComponents;
-using Velranex.RecursiveInput.Models.Schema.SchemaComponents;
 using Velranex.RecursiveInput.Views.Editor.ComponentPropertyEditor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -1,7 +1,6 @@
 using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Models.InputComponents;
-using Velranex.RecursiveInput.Models.Schema.SchemaComponents;
 using Velranex.RecursiveInput.Shared.IOrientableInput;
 using Velranex.RecursiveInput.Views.Editor.ComponentPropertyEditor;
 using Microsoft.AspNetCore.Components;
@@ -39,8 +38,8 @@ public class SwitchInputPropertyEditor :
         // true or false.
         builder.OpenComponent<MudCheckBox<bool?>>(13);
         builder.AddAttribute(14, "Class", "ml-2 mr-2 mb-2");
-        builder.AddAttribute(15, "Checked", Component.DefaultValue);
-        builder.AddAttribute(16, "CheckedChanged", EventCallback.Factory.Create<bool?>(this, DefaultValueChanged));
+        builder.AddAttribute(15, "Value", Component.DefaultValue);
+        builder.AddAttribute(16, "ValueChanged", EventCallback.Factory.Create<bool?>(this, DefaultValueChanged));
         builder.AddAttribute(17, "Label", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.DefaultValue));
         // The label colour is taken from the application theme's primary text colour, so it
         // follows theme changes.

@@ -1,9 +1,7 @@
 using Velranex.Core.Models.General.Popup;
 using Velranex.Core.Shared.General;
 using Velranex.RecursiveInput.Editor.Models.Language;
-using Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditorDialog;
 using Velranex.RecursiveInput.Models.InformationalComponents;
-using Velranex.RecursiveInput.Models.Schema.SchemaComponents;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -52,8 +50,8 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
         builder.AddAttribute(22, "Style", $"color:{ApplicationData.ApplicationTheme.Palette.TextPrimary};");
         builder.AddAttribute(23, "Size", Size.Small);
         builder.AddAttribute(24, "Label", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.RowHeader));
-        builder.AddAttribute(25, "Checked", Component.RowHeader);
-        builder.AddAttribute(26, "CheckedChanged", EventCallback.Factory.Create<bool>(this, RowHeaderChanged));
+        builder.AddAttribute(25, "Value", Component.RowHeader);
+        builder.AddAttribute(26, "ValueChanged", EventCallback.Factory.Create<bool>(this, RowHeaderChanged));
         builder.CloseComponent();
         builder.AddMarkupContent(27, "\r\n");
 
@@ -62,8 +60,8 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
         builder.AddAttribute(30, "Style", $"color:{ApplicationData.ApplicationTheme.Palette.TextPrimary};");
         builder.AddAttribute(31, "Size", Size.Small);
         builder.AddAttribute(32, "Label", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ColumnHeader));
-        builder.AddAttribute(33, "Checked", Component.ColumnHeader);
-        builder.AddAttribute(34, "CheckedChanged", EventCallback.Factory.Create<bool>(this, ColumnHeaderChanged));
+        builder.AddAttribute(33, "Value", Component.ColumnHeader);
+        builder.AddAttribute(34, "ValueChanged", EventCallback.Factory.Create<bool>(this, ColumnHeaderChanged));
         builder.CloseComponent();
         builder.AddMarkupContent(35, "\r\n");
 
@@ -71,7 +69,7 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
         builder.AddAttribute(37, "Class", "ml-2 mr-2 mb-2 pa-3");
         builder.AddAttribute(38, "Color", Color.Primary);
         builder.AddAttribute(39, "Variant", Variant.Filled);
-        builder.AddAttribute(40, "DisableElevation", true);
+        builder.AddAttribute(40, "DropShadow", false);
         builder.AddAttribute(41, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, EditCellValues));
         builder.AddAttribute(42, "ChildContent", (RenderFragment)(childBuilder =>
         {
@@ -195,7 +193,7 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
 
         var (popupResult, cellValues) = await PopupService.ShowDialog<CellValueDialog, List<List<LocalizedString>>>(parameters: parameters);
 
-        if(popupResult == PopupDialogResult.Accepted)
+        if(popupResult == PopupDialogResult.Ok)
         {
             Component.CellValues                                                     = cellValues;
 

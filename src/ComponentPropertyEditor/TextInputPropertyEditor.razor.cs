@@ -59,8 +59,8 @@ public class TextInputPropertyEditor : InputPropertyEditorBase<TextInputComponen
         __builder.AddAttribute(25, "Label",
             (object)LocalizationService.GetString((RecursiveInputEditorLanguageModel x) =>
                 x.SchemaEditor.RichText));
-        __builder.AddAttribute(26, "Checked", (object)Component.RichText);
-        __builder.AddAttribute(27, "CheckedChanged",
+        __builder.AddAttribute(26, "Value", (object)Component.RichText);
+        __builder.AddAttribute(27, "ValueChanged",
             (object)EventCallback.Factory.Create<bool>(this, RichTextChanged));
         __builder.CloseComponent();
     }

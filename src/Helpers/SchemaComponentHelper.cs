@@ -17,7 +17,7 @@ internal static class SchemaComponentHelper
     /// Matches by exact type equality, not assignability, so a subclass of a listed component is
     /// not accepted and falls through to the exception.
     /// </summary>
-    internal static SchemaComponentBase CreateSchemaComponent(Type componentType)
+    internal static SchemaComponentBase CreateSchemaComponent(this Type componentType)
     {
         if (componentType == typeof(TextInputComponent))
             return new TextInputComponent { Type = FormComponentType.TextInput };

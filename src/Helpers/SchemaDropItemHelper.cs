@@ -6,7 +6,6 @@ using Velranex.RecursiveInput.Models.Containers;
 using Velranex.RecursiveInput.Models.InformationalComponents;
 using Velranex.RecursiveInput.Models.InputComponents;
 using Velranex.RecursiveInput.Shared;
-using Velranex.RecursiveInput.Validation;
 using System.Text;
 
 namespace Velranex.RecursiveInput.Editor.Views.Helpers
@@ -37,7 +36,7 @@ namespace Velranex.RecursiveInput.Editor.Views.Helpers
         /// Rebuilds the schema from the drag-item tree by refilling each container component's own
         /// Components list, so the returned root is the existing component object, not a copy.
         /// </summary>
-        internal static SchemaComponentBase CreateSchemaFromDropItems(SchemaDropItem rootDropItem)
+        internal static SchemaComponentBase CreateSchemaFromDropItems(this SchemaDropItem rootDropItem)
         {
             if (rootDropItem is ContainerSchemaDropItem containerSchemaDropItem)
             {
@@ -87,7 +86,7 @@ namespace Velranex.RecursiveInput.Editor.Views.Helpers
         /// </summary>
         internal static SchemaDropItem CreateDropItemFromSchema(SchemaComponentBase schemaComponentBase, string dropZone = SCHEMADROPZONE)
         {
-            if (schemaComponentBase.Type.AnyEquals(FormComponentType.Container, FormComponentType.MultiContainer))
+            if (schemaComponentBase.Type.AnyEquals(FormComponentType.ContainerComponent, FormComponentType.MultiContainerComponent))
             {
                 // The Guid suffix keeps ids of sibling or nested containers from colliding.
                 var containerSchemaDropItem = new ContainerSchemaDropItem(schemaComponentBase, dropZone, $"{CONTAINERSTOOLBOXSDROPZONE}_{Guid.NewGuid()}");

@@ -38,7 +38,7 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
         __builder.AddAttribute(10, "Class", "ml-2 mr-2 mb-2 pa-3");
         __builder.AddAttribute(11, "Variant", (object)Variant.Filled);
         __builder.AddAttribute(12, "Color", (object)Color.Primary);
-        __builder.AddAttribute(13, "DisableElevation", true);
+        __builder.AddAttribute(13, "DropShadow", false);
         __builder.AddAttribute(14, "ChildContent", (object)(RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(0,
@@ -52,7 +52,7 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
         __builder.AddAttribute(17, "Class", "ml-2 mr-2 mb-2 pa-3");
         __builder.AddAttribute(18, "Variant", (object)Variant.Filled);
         __builder.AddAttribute(19, "Color", (object)Color.Primary);
-        __builder.AddAttribute(20, "DisableElevation", true);
+        __builder.AddAttribute(20, "DropShadow", false);
         __builder.AddAttribute(21, "ChildContent", (object)(RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(0,
@@ -93,7 +93,7 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
     private async Task EditEnabledLogic(MouseEventArgs c)
     {
         (PopupDialogResult dialogResult, ComponentLogic logic) = await OpenComponentLogicDialog(Component.Enabled, false, null);
-        if (dialogResult == PopupDialogResult.ConfirmedOrOk)
+        if (dialogResult == PopupDialogResult.Ok)
         {
             Component.Enabled = logic;
             await PropertyChanged.InvokeAsync();
@@ -109,7 +109,7 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
     private async Task EditValidationLogic(MouseEventArgs c)
     {
         (PopupDialogResult dialogResult, ComponentLogic logic) = await OpenComponentLogicDialog(Component.Validation, false, new List<(string, string)> { MustBeFilledSnippet });
-        if (dialogResult == PopupDialogResult.ConfirmedOrOk)
+        if (dialogResult == PopupDialogResult.Ok)
         {
             Component.Validation = logic;
             await PropertyChanged.InvokeAsync();
