@@ -11,13 +11,7 @@ var builder = WebApplication.CreateBuilder(args);
 builder.WebHost.UseStaticWebAssets();
 
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
-builder.Services.AddMudServices();
-builder.Services.AddScoped<ILocalizationService, LocalizationService>();
-builder.Services.AddScoped<PopupService>();
-builder.Services.AddSingleton<IAttachmentService, AttachmentService>();
-builder.Services.AddSingleton<IBaseService>(new BaseService([typeof(UserBaseData), typeof(Country)]));
-builder.Services.AddScoped<IJavaScriptService, JavaScriptService>();
-builder.Services.AddFendaRaRecursiveInputEditor();
+builder.Services.AddEditorServices();
 
 var app = builder.Build();
 
@@ -26,6 +20,21 @@ app.MapStaticAssets();
 app.MapRazorComponents<App>().AddInteractiveServerRenderMode();
 
 app.Run();
+
+public static class EditorServices
+{
+    /// <summary>MudBlazor, the stand-ins of the core services, and the editor.</summary>
+    public static IServiceCollection AddEditorServices(this IServiceCollection services)
+    {
+        services.AddMudServices();
+        services.AddScoped<ILocalizationService, LocalizationService>();
+        services.AddScoped<PopupService>();
+        services.AddSingleton<IAttachmentService, AttachmentService>();
+        services.AddSingleton<IBaseService>(new BaseService([typeof(UserBaseData), typeof(Country)]));
+        services.AddScoped<IJavaScriptService, JavaScriptService>();
+        return services.AddFendaRaRecursiveInputEditor();
+    }
+}
 
 /// <summary>A small data type of the host's own, listed as a remote-select source.</summary>
 public record Country(string Code, string Name);
