@@ -3,6 +3,7 @@ using Example.Components;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using Velranex.RecursiveInput.Editor.Views;
+using Velranex.RecursiveInput.Editor.Views.EditorComponents;
 using Velranex.RecursiveInput.Models.AbstractBases;
 
 namespace Velranex.RecursiveInput.Editor.Tests;
@@ -27,6 +28,22 @@ public abstract class EditorHost : BunitContext, IAsyncLifetime
     async Task IAsyncLifetime.DisposeAsync() => await DisposeAsync();
 
     protected IRenderedComponent<SchemaEditor> Editor => Page.FindComponent<SchemaEditor>();
+
+    /// <summary>The identifiers of the containers' drop zones, outer before inner.</summary>
+    protected List<string> ContainerZones
+        => Editor.FindAll(".mud-drop-zone[identifier^='Containers_']").Select(e => e.GetAttribute("identifier")).ToList();
+
+    /// <summary>Drags a toolbox kind onto a drop zone, as the browser's drag events do.</summary>
+    protected void Drop(string kind, string zone = "Schema")
+    {
+        Editor.FindAll(".mud-drop-item").First(e => e.TextContent.Trim() == kind).DragStart();
+        Editor.Find($".mud-drop-zone[identifier='{zone}']").DragEnter();
+        Editor.Find($".mud-drop-zone[identifier='{zone}']").Drop();
+    }
+
+    /// <summary>Clicks the rendered component whose variable name is shown in its preview.</summary>
+    protected void Select(SchemaComponentBase component)
+        => Editor.FindComponents<EditorComponentBase>().First(c => c.Instance.DropItem.Component == component).Find("div").Click();
 
     /// <summary>The schema that the host holds through its binding.</summary>
     protected SchemaComponentBase HostSchema
