@@ -45,6 +45,14 @@ public abstract class EditorHost : BunitContext, IAsyncLifetime
     protected void Select(SchemaComponentBase component)
         => Editor.FindComponents<EditorComponentBase>().First(c => c.Instance.DropItem.Component == component).Find("div").Click();
 
+    /// <summary>Loads a schema through the JSON view, as its user types it there.</summary>
+    protected void Load(string json)
+    {
+        Editor.Find("button[title='JSON']").Click();
+        Editor.Find("textarea").Change(json);
+        Editor.Find("button[title='Editor']").Click();
+    }
+
     /// <summary>The schema that the host holds through its binding.</summary>
     protected SchemaComponentBase HostSchema
         => (SchemaComponentBase)typeof(EditorPage).GetField("schema", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(Page.Instance);

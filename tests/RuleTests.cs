@@ -16,13 +16,6 @@ public class RuleTests : EditorHost
             { "Type": 2, "VariableName": "street", "Validation": { "Logic": "value!=null" } } ] } ] }
         """;
 
-    private void Load(string json)
-    {
-        Editor.Find("button[title='JSON']").Click();
-        Editor.Find("textarea").Change(json);
-        Editor.Find("button[title='Editor']").Click();
-    }
-
     private Func<SchemaDropItem, bool> CanDrop(string zone)
         => Editor.FindComponents<MudDropZone<SchemaDropItem>>().Single(z => z.Instance.Identifier == zone).Instance.CanDrop;
 

@@ -49,6 +49,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             builder.AddMarkupContent(3, "\r\n\r\n");
 
             builder.OpenComponent<EnumSelect<DateTimeInputType, RecursiveInputEditorLanguageModel>>(4);
+            builder.AddAttribute(5, "SelectedValue", Component.InputType);
             builder.AddAttribute(5, "SelectedValueChanged", EventCallback.Factory.Create<DateTimeInputType>(this, InputTypeChanged));
             builder.AddAttribute(6, "PopoverClass", "popover-big-zindex");
             builder.AddAttribute(7, "Class", "ml-2 mr-2 mb-2");
@@ -108,14 +109,14 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
         {
             defaultValueDate = newValue;
             SetDefaultValue();
-            return Task.CompletedTask;
+            return PropertyChanged.InvokeAsync();
         }
 
         private Task DefaultTimeValueChanged(TimeSpan? newValue)
         {
             defaultValueTime = newValue;
             SetDefaultValue();
-            return Task.CompletedTask;
+            return PropertyChanged.InvokeAsync();
         }
 
         /// <summary>

@@ -85,6 +85,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             if (result == PopupDialogResult.Ok)
             {
                 Component.Items = returnValue;
+                await PropertyChanged.InvokeAsync();
             }
         }
     }
