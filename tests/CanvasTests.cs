@@ -22,7 +22,7 @@ public class CanvasTests : EditorHost
         Assert.Equal(root.VariableName, root.Title["en"]);
         Assert.Equal(root.VariableName, root.Description["en"]);
 
-        Drop("Text input");
+        Drop("Text input", accepted: false);
         Assert.Same(root, HostSchema);
         Assert.Empty(root.Components);
 

@@ -33,12 +33,20 @@ public abstract class EditorHost : BunitContext, IAsyncLifetime
     protected List<string> ContainerZones
         => Editor.FindAll(".mud-drop-zone[identifier^='Containers_']").Select(e => e.GetAttribute("identifier")).ToList();
 
-    /// <summary>Drags a toolbox kind onto a drop zone, as the browser's drag events do.</summary>
-    protected void Drop(string kind, string zone = "Schema")
+    /// <summary>
+    /// Drags a toolbox kind onto a drop zone, as the browser's drag events do, and waits until the
+    /// host has the new schema when the drop is to be accepted.
+    /// </summary>
+    protected void Drop(string kind, string zone = "Schema", bool accepted = true)
     {
+        var renders = Page.RenderCount;
         Editor.FindAll(".mud-drop-item").First(e => e.TextContent.Trim() == kind).DragStart();
         Editor.Find($".mud-drop-zone[identifier='{zone}']").DragEnter();
         Editor.Find($".mud-drop-zone[identifier='{zone}']").Drop();
+        if (accepted)
+        {
+            Page.WaitForAssertion(() => Assert.True(Page.RenderCount > renders));
+        }
     }
 
     /// <summary>Clicks the rendered component whose variable name is shown in its preview.</summary>

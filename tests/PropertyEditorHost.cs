@@ -39,7 +39,7 @@ public abstract class PropertyEditorHost : EditorHost
     {
         var renders = Page.RenderCount;
         await edit();
-        Assert.True(Page.RenderCount > renders, "the host did not receive SchemaComponentChanged");
+        Page.WaitForAssertion(() => Assert.True(Page.RenderCount > renders, "the host did not receive SchemaComponentChanged"));
     }
 
     protected Task Reaches(Action edit) => Reaches(() => { edit(); return Task.CompletedTask; });

@@ -27,7 +27,7 @@ public class RuleTests : EditorHost
 
         Drop("Container");
         Assert.False(CanDrop("Schema")(toolboxItem));
-        Drop("Text input");
+        Drop("Text input", accepted: false);
         Assert.IsType<ContainerComponent>(HostSchema);
     }
 
