@@ -22,12 +22,13 @@ public abstract class PropertyEditorHost : EditorHost
 
     protected Task Choose<T>(string label, T value)
     {
+        Page.WaitForAssertion(() => Assert.Contains(Page.FindComponents<MudSelect<T>>(), s => s.Instance.Label == label));
         var select = Page.FindComponents<MudSelect<T>>().First(s => s.Instance.Label == label);
         return select.InvokeAsync(() => select.Instance.ValueChanged.InvokeAsync(value));
     }
 
     protected void Click(string text)
-        => Editor.FindAll(".mud-drawer button").First(b => b.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase)).Click();
+        => Editor.FindAll(".mud-drawer .mud-button-root").First(b => b.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase)).Click();
 
     protected void DialogClick(string text)
         => Page.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == text).Click();
