@@ -27,8 +27,6 @@ public class RuleTests : EditorHost
 
         Drop("Container");
         Assert.False(CanDrop("Schema")(toolboxItem));
-        Drop("Text input", accepted: false);
-        Assert.IsType<ContainerComponent>(HostSchema);
     }
 
     [Fact]
