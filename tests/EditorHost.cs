@@ -49,7 +49,7 @@ public abstract class EditorHost : BunitContext, IAsyncLifetime
         }
     }
 
-    /// <summary>Clicks the rendered component whose variable name is shown in its preview.</summary>
+    /// <summary>Clicks the component on the canvas, as its user selects it.</summary>
     protected void Select(SchemaComponentBase component)
         => Editor.FindComponents<EditorComponentBase>().First(c => c.Instance.DropItem.Component == component).Find("div").Click();
 

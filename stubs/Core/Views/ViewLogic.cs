@@ -102,8 +102,8 @@ namespace Velranex.Core.Views.ViewLogic
             return Show<TDialog, TValue>(settings.Title, dialogParameters);
         }
 
-        public async Task<PopupDialogResult> ShowMessageDialog(DialogType type)
-            => await ShowMessageDialog(new PopupSettings { Type = type, Message = type == DialogType.DeleteCancel ? Text(x => x.General.DeleteQuestion) : string.Empty });
+        public Task<PopupDialogResult> ShowMessageDialog(DialogType type)
+            => ShowMessageDialog(new PopupSettings { Type = type, Message = type == DialogType.DeleteCancel ? Text(x => x.General.DeleteQuestion) : string.Empty });
 
         public Task<PopupDialogResult> ShowMessageDialog<TModel>(DialogType type, Expression<Func<TModel, string>> message, params object[] arguments)
             => ShowMessageDialog(new PopupSettings { Type = type, Message = string.Format(localizationService.GetString(message), arguments) });
