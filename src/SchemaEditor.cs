@@ -144,7 +144,7 @@ public class SchemaEditor : FendaRaComponentBase
     /// </summary>
     internal async Task RemoveDropItem(SchemaDropItem item)
     {
-        selectedDropItem.IsSelected = false;
+        selectedDropItem?.IsSelected = false;
         selectedDropItem = null;
         
         if (item is ContainerSchemaDropItem containerItem)
@@ -176,7 +176,7 @@ public class SchemaEditor : FendaRaComponentBase
     {
         if (DropItemCanMoveUp(item))
         {
-            selectedDropItem.IsSelected = false;
+            selectedDropItem?.IsSelected = false;
             selectedDropItem = null;
             
             if (item.Parent is ContainerSchemaDropItem parent)
@@ -201,7 +201,7 @@ public class SchemaEditor : FendaRaComponentBase
     {
         if (DropItemCanMoveDown(item))
         {
-            selectedDropItem.IsSelected = false;
+            selectedDropItem?.IsSelected = false;
             selectedDropItem = null;
             
             if (item.Parent is ContainerSchemaDropItem parent)
@@ -300,7 +300,7 @@ public class SchemaEditor : FendaRaComponentBase
 
     /// <summary>
     /// Clears the selection, then serializes the current tree as indented JSON. Without a root
-    /// item, the previously held text is kept.
+    /// item, the text is emptied.
     /// </summary>
     private void SwitchToJsonOperationMode()
     {
@@ -315,7 +315,10 @@ public class SchemaEditor : FendaRaComponentBase
             // The JSON text is generated from the drop-item tree rather than from SchemaComponent.
             var schema = RootDropItem.CreateSchemaFromDropItems();
             schemaJsonCode = JsonConvert.SerializeObject(schema, Formatting.Indented);
-        } 
+        } else
+        {
+            schemaJsonCode = string.Empty;
+        }
         
         jsonMode = true;
     }

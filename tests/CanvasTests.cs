@@ -82,24 +82,32 @@ public class CanvasTests : EditorHost
         Assert.Single(root.Components);
 
         Editor.Find(".mud-button-filled-error").Click();
+        Editor.Find(".mud-button-filled-error").Click();
+        Page.FindAll(".mud-dialog button").First(b => b.TextContent == "Delete").Click();
         Page.FindAll(".mud-dialog button").Single(b => b.TextContent == "Delete").Click();
-        Assert.Empty(root.Components);
+        Page.WaitForAssertion(() => Assert.Empty(root.Components));
 
         Select(root);
         Editor.Find(".mud-button-filled-error").Click();
         Page.FindAll(".mud-dialog button").Single(b => b.TextContent == "Delete").Click();
-        Assert.Null(HostSchema);
+        Page.WaitForAssertion(() => Assert.Null(HostSchema));
         Assert.Empty(Editor.FindComponents<ContainerEditorComponent>());
     }
 
     [Fact]
-    public void MoveSwapsSiblingsAndStopsAtTheEnds()
+    public async Task MoveSwapsSiblingsAndStopsAtTheEnds()
     {
         Drop("Container");
         Drop("Text input", ContainerZones[0]);
         Drop("Switch", ContainerZones[0]);
         var root = (ContainerComponent)HostSchema;
         var (text, toggle) = (root.Components[0], root.Components[1]);
+
+        var unselected = ((Views.Helpers.ContainerSchemaDropItem)Editor.Instance.DropItems.Single(d => d.DropZone == "Schema")).Children[0];
+        await Editor.InvokeAsync(() => Editor.Instance.DropItemMoveDown(unselected));
+        Assert.Equal([toggle, text], ((ContainerComponent)HostSchema).Components);
+        await Editor.InvokeAsync(() => Editor.Instance.DropItemMoveUp(unselected));
+        Assert.Equal([text, toggle], ((ContainerComponent)HostSchema).Components);
 
         Select(text);
         var buttons = Editor.FindAll(".mud-button-filled-success");
@@ -133,6 +141,16 @@ public class CanvasTests : EditorHost
         Assert.Equal("name", Assert.IsType<TextInputComponent>(Assert.Single(inner.Components)).VariableName);
         Assert.Equal(2, ContainerZones.Count);
         Assert.Single(Editor.FindComponents<EditorComponent>());
+
+        Select(outer);
+        Editor.Find(".mud-button-filled-error").Click();
+        Page.FindAll(".mud-dialog button").Single(b => b.TextContent == "Delete").Click();
+        Page.WaitForAssertion(() => Assert.Null(HostSchema));
+        Editor.Find("button[title='JSON']").Click();
+        Assert.Empty(Editor.Find("textarea").GetAttribute("value") ?? Editor.Find("textarea").TextContent);
+        Editor.Find("button[title='Editor']").Click();
+        Assert.Null(HostSchema);
+        Assert.Empty(ContainerZones);
     }
 
     [Fact]

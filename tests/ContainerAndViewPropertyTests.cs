@@ -42,7 +42,7 @@ public class ContainerAndViewPropertyTests : PropertyEditorHost
         Select(button);
 
         await Reaches(() => Choose("Function", ButtonInputComponent.ButtonFunction.Reset));
-        Click("Enabled");
+        OpenDialog("Enabled");
         DialogClick("All mandatory inputs must be filled");
         await Reaches(() => DialogClick("Save"));
 
@@ -63,13 +63,13 @@ public class ContainerAndViewPropertyTests : PropertyEditorHost
         Assert.Equal([3, 3], table.CellValues.Select(r => r.Count));
         Assert.True(table.RowHeader && table.ColumnHeader);
 
-        Click("Cell texts");
+        OpenDialog("Cell texts");
         Assert.Equal(6, Page.FindAll(".mud-dialog td").Count);
         Page.FindAll(".mud-dialog td")[5].QuerySelector("input")!.Change("F");
         DialogClick("Cancel");
         Assert.Equal(string.Empty, table.CellValues[1][2]["en"]);
 
-        Click("Cell texts");
+        OpenDialog("Cell texts");
         Page.FindAll(".mud-dialog td")[5].QuerySelector("input")!.Change("F");
         await Reaches(() => DialogClick("Save"));
         Assert.Equal("F", table.CellValues[1][2]["en"]);
@@ -92,6 +92,12 @@ public class ContainerAndViewPropertyTests : PropertyEditorHost
     {
         var image = Selected<ImageComponent>("Image");
         byte[] picture = [137, 80, 78, 71];
+
+        var refused = Task.Run(() => Editor.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[512001], "big.png", contentType: "image/png")));
+        Page.WaitForAssertion(() => Assert.Contains("exceeds the maximum of 512000 bytes", DialogText));
+        DialogClick("OK");
+        await refused;
+        Assert.Empty(image.SourcePath ?? string.Empty);
 
         await Reaches(() => Editor.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(picture, "a.png", contentType: "image/png")));
         Assert.Matches(@"^\d+$", image.SourcePath);

@@ -59,6 +59,7 @@ public abstract class EditorHost : BunitContext, IAsyncLifetime
         Editor.Find("button[title='JSON']").Click();
         Editor.Find("textarea").Change(json);
         Editor.Find("button[title='Editor']").Click();
+        Editor.WaitForAssertion(() => Assert.Empty(Editor.FindAll("textarea")));
     }
 
     /// <summary>The schema that the host holds through its binding.</summary>

@@ -12,10 +12,10 @@ public class InputPropertyTests : PropertyEditorHost
         var text = Selected<TextInputComponent>("Text input");
 
         await Reaches(() => Field("Placeholder").Change("Your name"));
-        Click("Enabled");
+        OpenDialog("Enabled");
         Page.Find(".mud-dialog textarea").Change("data.other == 1");
         await Reaches(() => DialogClick("Save"));
-        Click("Validation");
+        OpenDialog("Validation");
         DialogClick("This field must be filled.");
         DialogClick("Save");
 

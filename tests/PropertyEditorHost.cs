@@ -30,6 +30,14 @@ public abstract class PropertyEditorHost : EditorHost
     protected void Click(string text)
         => Editor.FindAll(".mud-drawer .mud-button-root").First(b => b.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase)).Click();
 
+    /// <summary>Clicks a drawer button once no dialog is left open, and waits for the dialog that it opens.</summary>
+    protected void OpenDialog(string text)
+    {
+        Page.WaitForAssertion(() => Assert.Empty(Page.FindAll(".mud-dialog")));
+        Click(text);
+        Page.WaitForElement(".mud-dialog");
+    }
+
     protected void DialogClick(string text)
         => Page.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == text).Click();
 

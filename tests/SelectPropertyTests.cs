@@ -27,14 +27,14 @@ public class SelectPropertyTests : PropertyEditorHost
         var select = Selected<LocalSelectableComponent>("Local select");
         await Reaches(() => Choose("Value type", InputVariableType.Integer));
 
-        Click("Items");
+        OpenDialog("Items");
         AddItem("One", 1, defaultSelected: true);
         AddItem("Two", 2);
-        Assert.Empty(Page.FindAll(".mud-dialog .mud-checkbox"));
+        Page.WaitForAssertion(() => Assert.Empty(Page.FindAll(".mud-dialog .mud-checkbox")));
         DialogClick("Cancel");
         Assert.Empty(select.Items);
 
-        Click("Items");
+        OpenDialog("Items");
         AddItem("One", 1, defaultSelected: true);
         AddItem("Two", 2);
         AddItem("Three", 3);
@@ -51,7 +51,7 @@ public class SelectPropertyTests : PropertyEditorHost
     {
         Selected<LocalSelectableComponent>("Local select");
         await Choose("Value type", InputVariableType.Integer);
-        Click("Items");
+        OpenDialog("Items");
 
         AddItem("One", null);
         Assert.Contains("The item needs a value.", DialogText);
@@ -72,7 +72,7 @@ public class SelectPropertyTests : PropertyEditorHost
     {
         var select = Selected<LocalSelectableComponent>("Local select");
         await Choose("Value type", InputVariableType.Integer);
-        Click("Items");
+        OpenDialog("Items");
         AddItem("One", 1);
         DialogClick("Save");
 

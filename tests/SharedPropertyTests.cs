@@ -27,11 +27,11 @@ public class SharedPropertyTests : PropertyEditorHost
         Select(note);
 
         Field("Variable name").Change("  ");
-        Assert.Contains("This field must be filled.", DialogText);
+        Page.WaitForAssertion(() => Assert.Contains("This field must be filled.", DialogText));
         DialogClick("OK");
 
         Field("Variable name").Change("form");
-        Assert.Contains("The variable name form is already used.", DialogText);
+        Page.WaitForAssertion(() => Assert.Contains("The variable name form is already used.", DialogText));
         Assert.Equal("note", note.VariableName);
     }
 
@@ -45,13 +45,13 @@ public class SharedPropertyTests : PropertyEditorHost
         var note = ((ContainerComponent)HostSchema).Components[0];
         Select(note);
 
-        Click("Visible");
+        OpenDialog("Visible");
         DialogClick("All mandatory inputs must be filled");
         Page.Find(".mud-dialog textarea").Change(Page.Find(".mud-dialog textarea").GetAttribute("value") + " && true");
         DialogClick("Cancel");
         Assert.Equal(string.Empty, note.Visible.Logic);
 
-        Click("Visible");
+        OpenDialog("Visible");
         DialogClick("All mandatory inputs must be filled");
         Page.Find(".mud-dialog input").Change("Fill the name first");
         DialogClick("Save");

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Threading.Tasks;
 using Velranex.Core.Interfaces.Services;
+using Velranex.Core.Models.General.Popup;
 using Velranex.Core.Shared.Attachment;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Models.InformationalComponents;
@@ -107,11 +108,19 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
                 return;
             }
 
-            // Reading a file over 512000 bytes throws. The file is buffered in memory before
-            // upload.
-            var stream = e.File.OpenReadStream(512000);
+            // A file over 512000 bytes is refused with an error message. The file is buffered in
+            // memory before upload.
             MemoryStream imageStream = new MemoryStream();
-            await stream.CopyToAsync(imageStream);
+            try
+            {
+                await using var stream = e.File.OpenReadStream(512000);
+                await stream.CopyToAsync(imageStream);
+            }
+            catch (IOException exception)
+            {
+                await PopupService.ShowMessageDialog(new PopupSettings() { Type = DialogType.Error, Message = exception.Message });
+                return;
+            }
             // Rewind the buffer so the upload reads from the first byte.
             imageStream.Position = 0;
 
