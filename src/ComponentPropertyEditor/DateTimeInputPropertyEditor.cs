@@ -49,13 +49,13 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             builder.AddMarkupContent(3, "\r\n\r\n");
 
             builder.OpenComponent<EnumSelect<DateTimeInputType, RecursiveInputEditorLanguageModel>>(4);
-            builder.AddAttribute(5, "SelectedValue", Component.InputType);
             builder.AddAttribute(5, "SelectedValueChanged", EventCallback.Factory.Create<DateTimeInputType>(this, InputTypeChanged));
             builder.AddAttribute(6, "PopoverClass", "popover-big-zindex");
             builder.AddAttribute(7, "Class", "ml-2 mr-2 mb-2");
             builder.AddAttribute(8, "Variant", Variant.Outlined);
             builder.AddAttribute(9, "Margin", Margin.Dense);
             builder.AddAttribute(10, "Label", LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ValueType));
+            builder.AddAttribute(31, "SelectedValue", Component.InputType);
             builder.CloseComponent();
             builder.AddMarkupContent(11, "\r\n\r\n");
 
