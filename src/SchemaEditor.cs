@@ -410,12 +410,12 @@ public class SchemaEditor : FendaRaComponentBase
         // this only while no root exists.
         if (dropItem.DropzoneIdentifier == "Schema")
         {
-            var newItem = CreateDropItemDromDropInfo(dropItem);
+            var newItem = CreateDropItemFromDropInfo(dropItem);
 
             dropItems.Add(newItem);
         }
         
-        // Container drop zones carry the identifiers handed out in CreateDropItemDromDropInfo
+        // Container drop zones carry the identifiers handed out in CreateDropItemFromDropInfo
         // ("Containers_" plus a fresh GUID), so the prefix marks a nested target.
         if (dropItem.DropzoneIdentifier.StartsWith("Containers_"))
         {
@@ -424,7 +424,7 @@ public class SchemaEditor : FendaRaComponentBase
             var containerDropItem = dropItems.Where(di => di.DropZone == "Schema").Single()
                 .GetContainerDropItems().Single(di => di.ContainerDropzoneId == dropItem.DropzoneIdentifier);
 
-            var newItem = CreateDropItemDromDropInfo(dropItem);
+            var newItem = CreateDropItemFromDropInfo(dropItem);
             
             containerDropItem.AddChild(newItem);
         }
@@ -448,7 +448,7 @@ public class SchemaEditor : FendaRaComponentBase
     /// Builds a fresh schema component from the dragged item's runtime type, so the toolbox
     /// template itself is never placed on the canvas.
     /// </summary>
-    private SchemaDropItem CreateDropItemDromDropInfo(MudItemDropInfo<SchemaDropItem> dropItem)
+    private SchemaDropItem CreateDropItemFromDropInfo(MudItemDropInfo<SchemaDropItem> dropItem)
     {
         // Containers and multi-containers get their own drop zone id. A new GUID per instance keeps nested
         // zones distinguishable, for example "Containers_" followed by a GUID.

@@ -242,7 +242,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 						cell.AddAttribute(122, "DropShadow", false);
 						// Each row captures its own item; removal is by reference, so only that
 						// instance is removed.
-						cell.AddAttribute(123, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => RemoveSelectebleItem(context)));
+						cell.AddAttribute(123, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => RemoveSelectableItem(context)));
 						cell.CloseComponent();
 					}));
 					row.CloseComponent();
@@ -339,7 +339,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             this.label = new LocalizedString() { [localizationService.ChoseLanguage().TwoLetterISOLanguageName] = string.Empty };
         }
 
-		void RemoveSelectebleItem(SelectableItem item)
+		void RemoveSelectableItem(SelectableItem item)
 			=> items.Remove(item);
 
         protected async Task OpenEnabledLogicDialog()

@@ -89,7 +89,7 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
 
         // Rows must be resized before columns, since the column pass only works on rows that
         // already exist.
-        AdjustCellvaluesToRowNumbers();
+        AdjustCellValuesToRowNumbers();
         AdjustCellValuesToColumnNumbers();
     }
 
@@ -98,7 +98,7 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
     /// example, 2 rows with RowNumber 4 gives 4 rows (the new ones empty), and 5 rows with
     /// RowNumber 3 keeps the first 3. Dropped rows and their texts are lost.
     /// </summary>
-    private void AdjustCellvaluesToRowNumbers()
+    private void AdjustCellValuesToRowNumbers()
     {
         if(Component.CellValues.Count < Component.RowNumber)
         {
@@ -149,7 +149,7 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
     private async Task RowNumberChanged(int newValue)
     {
         Component.RowNumber = newValue;
-        AdjustCellvaluesToRowNumbers();
+        AdjustCellValuesToRowNumbers();
         AdjustCellValuesToColumnNumbers();
         await PropertyChanged.InvokeAsync();
     }
@@ -160,7 +160,7 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
     private async Task ColumnNumberChanged(int newValue)
     {
         Component.ColumnNumber = newValue;
-        AdjustCellvaluesToRowNumbers();
+        AdjustCellValuesToRowNumbers();
         AdjustCellValuesToColumnNumbers();
         await PropertyChanged.InvokeAsync();
     }

@@ -27,7 +27,7 @@ namespace Velranex.RecursiveInput.Editor.Views.Helpers
         /// </summary>
         public const string INPUTSTOOLBOXDROPZONE = "Inputs";
         public const string VIEWSTOOLBOXDROPZONE = "Views";
-        public const string CONTAINERSTOOLBOXSDROPZONE = "Containers";
+        public const string CONTAINERSTOOLBOXDROPZONE = "Containers";
         public const string SCHEMADROPZONE = "Schema";
 
         #region dropdownitem tree functions
@@ -89,7 +89,7 @@ namespace Velranex.RecursiveInput.Editor.Views.Helpers
             if (schemaComponentBase.Type.AnyEquals(FormComponentType.ContainerComponent, FormComponentType.MultiContainerComponent))
             {
                 // The Guid suffix keeps ids of sibling or nested containers from colliding.
-                var containerSchemaDropItem = new ContainerSchemaDropItem(schemaComponentBase, dropZone, $"{CONTAINERSTOOLBOXSDROPZONE}_{Guid.NewGuid()}");
+                var containerSchemaDropItem = new ContainerSchemaDropItem(schemaComponentBase, dropZone, $"{CONTAINERSTOOLBOXDROPZONE}_{Guid.NewGuid()}");
                 // The cast assumes every Container or MultiContainer type is a ContainerComponent.
                 foreach (var child in ((ContainerComponent)schemaComponentBase).Components)
                 {
@@ -170,8 +170,8 @@ namespace Velranex.RecursiveInput.Editor.Views.Helpers
             localizationService.ChoseLanguage();
 
             // Icon holds SVG inner markup for a 24x24 view box, not a full svg element.
-            returnList.Add(new ToolBoxSchemaDropItem(SchemaComponentHelper.CreateSchemaComponent(typeof(ContainerComponent)), localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Container), CONTAINERSTOOLBOXSDROPZONE) { Icon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M14 2H4c-1.11 0-2 .9-2 2v10h2V4h10V2zm4 4H8c-1.11 0-2 .9-2 2v10h2V8h10V6zm2 4h-8c-1.11 0-2 .9-2 2v8c0 1.1.89 2 2 2h8c1.1 0 2-.9 2-2v-8c0-1.1-.9-2-2-2z\"/>" });
-            returnList.Add(new ToolBoxSchemaDropItem(SchemaComponentHelper.CreateSchemaComponent(typeof(MultiContainerComponent)), localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.MultiContainer), CONTAINERSTOOLBOXSDROPZONE) { Icon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M14 2H4c-1.11 0-2 .9-2 2v10h2V4h10V2zm4 4H8c-1.11 0-2 .9-2 2v10h2V8h10V6zm2 4h-8c-1.11 0-2 .9-2 2v8c0 1.1.89 2 2 2h8c1.1 0 2-.9 2-2v-8c0-1.1-.9-2-2-2z\"/>" });
+            returnList.Add(new ToolBoxSchemaDropItem(SchemaComponentHelper.CreateSchemaComponent(typeof(ContainerComponent)), localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Container), CONTAINERSTOOLBOXDROPZONE) { Icon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M14 2H4c-1.11 0-2 .9-2 2v10h2V4h10V2zm4 4H8c-1.11 0-2 .9-2 2v10h2V8h10V6zm2 4h-8c-1.11 0-2 .9-2 2v8c0 1.1.89 2 2 2h8c1.1 0 2-.9 2-2v-8c0-1.1-.9-2-2-2z\"/>" });
+            returnList.Add(new ToolBoxSchemaDropItem(SchemaComponentHelper.CreateSchemaComponent(typeof(MultiContainerComponent)), localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.MultiContainer), CONTAINERSTOOLBOXDROPZONE) { Icon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M14 2H4c-1.11 0-2 .9-2 2v10h2V4h10V2zm4 4H8c-1.11 0-2 .9-2 2v10h2V8h10V6zm2 4h-8c-1.11 0-2 .9-2 2v8c0 1.1.89 2 2 2h8c1.1 0 2-.9 2-2v-8c0-1.1-.9-2-2-2z\"/>" });
             returnList.Add(new ToolBoxSchemaDropItem(SchemaComponentHelper.CreateSchemaComponent(typeof(TableComponent)), localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.TableView), VIEWSTOOLBOXDROPZONE) { Icon = "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M10 10.02h5V21h-5zM17 21h3c1.1 0 2-.9 2-2v-9h-5v11zm3-18H5c-1.1 0-2 .9-2 2v3h19V5c0-1.1-.9-2-2-2zM3 19c0 1.1.9 2 2 2h3V10H3v9z\"/>" });
             returnList.Add(new ToolBoxSchemaDropItem(SchemaComponentHelper.CreateSchemaComponent(typeof(LabelComponent)), localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.LabelView), VIEWSTOOLBOXDROPZONE) { Icon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17.63 5.84C17.27 5.33 16.67 5 16 5L5 5.01C3.9 5.01 3 5.9 3 7v10c0 1.1.9 1.99 2 1.99L16 19c.67 0 1.27-.33 1.63-.84L22 12l-4.37-6.16z\"/>" });
             returnList.Add(new ToolBoxSchemaDropItem(SchemaComponentHelper.CreateSchemaComponent(typeof(ImageComponent)), localizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ImageView), VIEWSTOOLBOXDROPZONE) { Icon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M21 19V5c0-1.1-.9-2-2-2H5c-1.1 0-2 .9-2 2v14c0 1.1.9 2 2 2h14c1.1 0 2-.9 2-2zM8.5 13.5l2.5 3.01L14.5 12l4.5 6H5l3.5-4.5z\"/>" });
