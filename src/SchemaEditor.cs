@@ -80,7 +80,7 @@ public class SchemaEditor : FendaRaComponentBase
     /// The root is the single item whose drop zone is "Schema". It is null before anything has been
     /// dropped.
     /// </summary>
-    private SchemaDropItem RootDropItem => dropItems.FirstOrDefault(di => di.DropZone == "Schema");
+    private SchemaDropItem RootDropItem => dropItems.FirstOrDefault(di => di.DropZone == SchemaDropItemHelper.SCHEMADROPZONE);
 
     internal IReadOnlyList<SchemaDropItem> DropItems => dropItems;
 
@@ -136,7 +136,7 @@ public class SchemaEditor : FendaRaComponentBase
 
     internal SchemaComponentBase? GetRootComponent()
     {
-        return dropItems.Where(di => di.DropZone == "Schema").Select(di => di.Component).FirstOrDefault();
+        return dropItems.Where(di => di.DropZone == SchemaDropItemHelper.SCHEMADROPZONE).Select(di => di.Component).FirstOrDefault();
     }
 
     /// <summary>
@@ -278,7 +278,7 @@ public class SchemaEditor : FendaRaComponentBase
 
         if (SchemaComponent != null)
         {
-            dropItems.Add(SchemaDropItemHelper.CreateDropItemFromSchema(SchemaComponent, "Schema"));
+            dropItems.Add(SchemaDropItemHelper.CreateDropItemFromSchema(SchemaComponent, SchemaDropItemHelper.SCHEMADROPZONE));
         }
     }
 
@@ -372,7 +372,7 @@ public class SchemaEditor : FendaRaComponentBase
                 // entirely.
                 dropItems = SchemaDropItemHelper.CreateToolboxItems(LocalizationService);
                 
-                dropItems.Add(SchemaDropItemHelper.CreateDropItemFromSchema(schema, "Schema"));
+                dropItems.Add(SchemaDropItemHelper.CreateDropItemFromSchema(schema, SchemaDropItemHelper.SCHEMADROPZONE));
 
                 jsonMode = false;
 
@@ -408,7 +408,7 @@ public class SchemaEditor : FendaRaComponentBase
 
         // A drop on the root zone adds the new item as the schema root. That zone's CanDrop allows
         // this only while no root exists.
-        if (dropItem.DropzoneIdentifier == "Schema")
+        if (dropItem.DropzoneIdentifier == SchemaDropItemHelper.SCHEMADROPZONE)
         {
             var newItem = CreateDropItemFromDropInfo(dropItem);
 
@@ -421,7 +421,7 @@ public class SchemaEditor : FendaRaComponentBase
         {
             // Single() requires exactly one root item, and exactly one container whose zone id
             // equals the drop target. Any other count throws.
-            var containerDropItem = dropItems.Where(di => di.DropZone == "Schema").Single()
+            var containerDropItem = dropItems.Where(di => di.DropZone == SchemaDropItemHelper.SCHEMADROPZONE).Single()
                 .GetContainerDropItems().Single(di => di.ContainerDropzoneId == dropItem.DropzoneIdentifier);
 
             var newItem = CreateDropItemFromDropInfo(dropItem);
@@ -552,9 +552,9 @@ public class SchemaEditor : FendaRaComponentBase
         builder.AddAttribute(4, nameof(MudList<string>.Dense), true);
         builder.AddAttribute(5, nameof(MudList<string>.ChildContent), (RenderFragment)(listBuilder =>
         {
-            listBuilder.AddContent(0, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Containers), ContainersIcon, "Containers", true));
-            listBuilder.AddContent(1, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Inputs), InputsIcon, "Inputs", false));
-            listBuilder.AddContent(2, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Views), ViewsIcon, "Views", false));
+            listBuilder.AddContent(0, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Containers), ContainersIcon, SchemaDropItemHelper.CONTAINERSTOOLBOXDROPZONE, true));
+            listBuilder.AddContent(1, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Inputs), InputsIcon, SchemaDropItemHelper.INPUTSTOOLBOXDROPZONE, false));
+            listBuilder.AddContent(2, ToolboxCategory(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Views), ViewsIcon, SchemaDropItemHelper.VIEWSTOOLBOXDROPZONE, false));
         }));
         builder.CloseComponent();
     };
@@ -785,10 +785,10 @@ public class SchemaEditor : FendaRaComponentBase
         builder.AddAttribute(2, nameof(MudDropZone<SchemaDropItem>.AllowReorder), false);
         builder.AddAttribute(3, nameof(MudDropZone<SchemaDropItem>.OnlyZone), true);
         builder.AddAttribute(4, nameof(MudDropZone<SchemaDropItem>.CanDropClass), "mud-alert-text-success pa-5 mud-border-primary border-1 border-solid mud-border-lines-default");
-        builder.AddAttribute(5, nameof(MudDropZone<SchemaDropItem>.Identifier), "Schema");
+        builder.AddAttribute(5, nameof(MudDropZone<SchemaDropItem>.Identifier), SchemaDropItemHelper.SCHEMADROPZONE);
         // The root zone accepts a drop only while no item has the "Schema" zone, which limits the
         // canvas to one root.
-        builder.AddAttribute(6, nameof(MudDropZone<SchemaDropItem>.CanDrop), (Func<SchemaDropItem, bool>)(_ => !dropItems.Any(d => d.DropZone == "Schema")));
+        builder.AddAttribute(6, nameof(MudDropZone<SchemaDropItem>.CanDrop), (Func<SchemaDropItem, bool>)(_ => !dropItems.Any(d => d.DropZone == SchemaDropItemHelper.SCHEMADROPZONE)));
         builder.CloseComponent();
 
         builder.OpenComponent<CascadingValue<SchemaEditor>>(7);
@@ -798,7 +798,7 @@ public class SchemaEditor : FendaRaComponentBase
         builder.AddAttribute(9, nameof(CascadingValue<SchemaEditor>.IsFixed), true);
         builder.AddAttribute(10, nameof(CascadingValue<SchemaEditor>.ChildContent), (RenderFragment)(b =>
         {
-            foreach (var dropItem in dropItems.Where(di => di.DropZone == "Schema"))
+            foreach (var dropItem in dropItems.Where(di => di.DropZone == SchemaDropItemHelper.SCHEMADROPZONE))
             {
                 b.AddContent(0, DropItemRenderer(dropItem));
             }

@@ -19,7 +19,7 @@ namespace Velranex.RecursiveInput.Editor.Views.EditorComponents
         /// but never this container's own zone.
         /// </summary>
         private bool CanDrop(SchemaDropItem item) =>
-            item.DropZone == "Inputs" || item.DropZone == "Views" || item.DropZone == "Containers"
+            item.DropZone == SchemaDropItemHelper.INPUTSTOOLBOXDROPZONE || item.DropZone == SchemaDropItemHelper.VIEWSTOOLBOXDROPZONE || item.DropZone == SchemaDropItemHelper.CONTAINERSTOOLBOXDROPZONE
             || (item.DropZone.StartsWith("Containers_") && item.DropZone != ContainerDropItem.ContainerDropzoneId);
     }
 }
