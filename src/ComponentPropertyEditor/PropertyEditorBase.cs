@@ -172,14 +172,14 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
         /// Pairs the localized label with the expression for the visibility dialog. It is null when
         /// there are no mandatory inputs.
         /// </summary>
-        protected ValueTuple<string, string>? CreateAllMandatoryInputsMustBeFilledJsSnippet()
+        protected (string, string)? CreateAllMandatoryInputsMustBeFilledJsSnippet()
         {
             var jsExpression = CreateAllMandatoryInputsMustBeFilledJsExpression();
             if(jsExpression is null)
             {
                 return null;
             }
-            return new ValueTuple<string, string>(LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.AllMandatoryInputMustBeFilled), jsExpression);
+            return (LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.AllMandatoryInputMustBeFilled), jsExpression);
         }
 
         /// <summary>

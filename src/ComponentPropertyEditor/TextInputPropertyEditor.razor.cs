@@ -26,13 +26,13 @@ public class TextInputPropertyEditor : InputPropertyEditorBase<TextInputComponen
         __builder.AddAttribute(5, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(6, "Variant", Variant.Outlined);
         __builder.AddAttribute(7, "Label",
-            (object)LocalizationService.GetString((RecursiveInputEditorLanguageModel x) => x.SchemaEditor.LineCount));
+            LocalizationService.GetString((RecursiveInputEditorLanguageModel x) => x.SchemaEditor.LineCount));
         __builder.AddAttribute(8, "Margin", Margin.Dense);
         // The numeric field is bound to the component's current line count, and each edit goes
         // through LineCountChanged so the change is reported.
         __builder.AddAttribute(9, "Value", Component.LineCount);
         __builder.AddAttribute(10, "ValueChanged",
-            (object)EventCallback.Factory.Create<int>(this, LineCountChanged));
+            EventCallback.Factory.Create<int>(this, LineCountChanged));
         __builder.CloseComponent();
         __builder.AddMarkupContent(11, "\r\n");
         __builder.OpenComponent<LocalizedStringInput>(12);
@@ -41,27 +41,25 @@ public class TextInputPropertyEditor : InputPropertyEditorBase<TextInputComponen
         __builder.AddAttribute(15, "FlagSize", 15);
         // OnInitialized ensures DefaultValue is not null before the first render, so the input
         // always gets a localized string object.
-        __builder.AddAttribute(16, "Value", (object)Component.DefaultValue);
+        __builder.AddAttribute(16, "Value", Component.DefaultValue);
         __builder.AddAttribute(17, "Label",
-            (object)LocalizationService.GetString((RecursiveInputEditorLanguageModel x) => x.SchemaEditor.DefaultValue));
+            LocalizationService.GetString((RecursiveInputEditorLanguageModel x) => x.SchemaEditor.DefaultValue));
         __builder.AddAttribute(18, "ValueChanged",
-            Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck(
-                EventCallback.Factory.Create<Core.Shared.General.LocalizedString>(this, DefaultValueChanged)));
+            EventCallback.Factory.Create<Core.Shared.General.LocalizedString>(this, DefaultValueChanged));
         __builder.AddAttribute(19, "Variant", Variant.Outlined);
         __builder.CloseComponent();
         __builder.AddMarkupContent(20, "\r\n");
         __builder.OpenComponent<MudCheckBox<bool>>(21);
         __builder.AddAttribute(22, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(23, "Style",
-            (object)
             $"color:{ApplicationData.ApplicationTheme.Palette.TextPrimary};");
         __builder.AddAttribute(24, "Size", Size.Small);
         __builder.AddAttribute(25, "Label",
-            (object)LocalizationService.GetString((RecursiveInputEditorLanguageModel x) =>
+            LocalizationService.GetString((RecursiveInputEditorLanguageModel x) =>
                 x.SchemaEditor.RichText));
-        __builder.AddAttribute(26, "Value", (object)Component.RichText);
+        __builder.AddAttribute(26, "Value", Component.RichText);
         __builder.AddAttribute(27, "ValueChanged",
-            (object)EventCallback.Factory.Create<bool>(this, RichTextChanged));
+            EventCallback.Factory.Create<bool>(this, RichTextChanged));
         __builder.CloseComponent();
     }
 

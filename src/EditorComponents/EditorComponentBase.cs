@@ -80,7 +80,7 @@ namespace Velranex.RecursiveInput.Editor.Views.EditorComponents
                 __builder.AddAttribute(3, "Variant", Variant.Filled);
                 __builder.AddAttribute(4, "Class", "mr-2");
                 __builder.AddAttribute(5, "Color", Color.Error);
-                __builder.AddAttribute(6, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<MouseEventArgs, Task>(RemoveDropItem)));
+                __builder.AddAttribute(6, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, RemoveDropItem));
                 __builder.CloseComponent();
 
                 __builder.OpenComponent<MudIconButton>(7);
@@ -92,7 +92,7 @@ namespace Velranex.RecursiveInput.Editor.Views.EditorComponents
                 // The move buttons are disabled at the ends of their list, so the move handlers
                 // only run for valid moves.
                 __builder.AddAttribute(13, "Disabled", !DropItemCanMoveUp());
-                __builder.AddAttribute(14, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<MouseEventArgs, Task>(DropItemMoveUp)));
+                __builder.AddAttribute(14, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, DropItemMoveUp));
                 __builder.CloseComponent();
 
                 __builder.OpenComponent<MudIconButton>(15);
@@ -102,7 +102,7 @@ namespace Velranex.RecursiveInput.Editor.Views.EditorComponents
                 __builder.AddAttribute(19, "Class", "mr-2");
                 __builder.AddAttribute(20, "Color", Color.Success);
                 __builder.AddAttribute(21, "Disabled", !DropItemCanMoveDown());
-                __builder.AddAttribute(22, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<MouseEventArgs, Task>(DropItemMoveDown)));
+                __builder.AddAttribute(22, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, DropItemMoveDown));
                 __builder.CloseComponent();
             };
     }

@@ -1,4 +1,3 @@
-using System.Linq.Expressions;
 using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor;
@@ -19,29 +18,29 @@ public abstract class ContainerPropertyEditorBase<TComponent> : PropertyEditorBa
     protected RenderFragment ContainerComponentBaseProperties => (RenderTreeBuilder __builder) =>
     {
         __builder.OpenComponent<EnumSelect<ContainerDisplayType, RecursiveInputEditorLanguageModel>>(0);
-        __builder.AddAttribute(1, "SelectedValue", (object)Component.DisplayType);
+        __builder.AddAttribute(1, "SelectedValue", Component.DisplayType);
         __builder.AddAttribute<ContainerDisplayType>(2, "SelectedValueChanged",
-            EventCallback.Factory.Create(this, (Func<ContainerDisplayType, Task>)DisplayTypeChanged));
+            EventCallback.Factory.Create<ContainerDisplayType>(this, DisplayTypeChanged));
         __builder.AddAttribute(3, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(4, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.DisplayType)));
-        __builder.AddAttribute(5, "Variant", (object)Variant.Outlined);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.DisplayType));
+        __builder.AddAttribute(5, "Variant", Variant.Outlined);
         // The popover class is passed through so the dropdown list can stack above the surrounding
         // editor panel.
-        __builder.AddAttribute(6, "PopoverClass", (object)"popover-big-zindex");
-        __builder.AddAttribute(7, "Margin", (object)Margin.Dense);
+        __builder.AddAttribute(6, "PopoverClass", "popover-big-zindex");
+        __builder.AddAttribute(7, "Margin", Margin.Dense);
         __builder.CloseComponent();
         // The column count is nullable, so clearing the field stores null on the container instead
         // of zero.
         __builder.OpenComponent<MudNumericField<int?>>(8);
-        __builder.AddAttribute(9, "Value", (object)Component.ColumnCount);
+        __builder.AddAttribute(9, "Value", Component.ColumnCount);
         __builder.AddAttribute<int?>(10, "ValueChanged",
-            EventCallback.Factory.Create(this, (Func<int?, Task>)ColumnCountChanged));
+            EventCallback.Factory.Create<int?>(this, ColumnCountChanged));
         __builder.AddAttribute(11, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(12, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.ColumnCount)));
-        __builder.AddAttribute(13, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(14, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ColumnCount));
+        __builder.AddAttribute(13, "Variant", Variant.Outlined);
+        __builder.AddAttribute(14, "Margin", Margin.Dense);
         __builder.CloseComponent();
     };
 

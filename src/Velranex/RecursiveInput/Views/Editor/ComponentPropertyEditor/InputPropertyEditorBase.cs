@@ -1,4 +1,3 @@
-using System.Linq.Expressions;
 using Velranex.Core.Models.General.Popup;
 using Velranex.Core.Models.Language;
 using Velranex.Core.Views.Components.Language;
@@ -22,42 +21,40 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
     protected RenderFragment InputComponentBaseProperties => (RenderTreeBuilder __builder) =>
     {
         __builder.OpenComponent<LocalizedStringInput>(0);
-        __builder.AddAttribute(1, "Value", (object)Component.PlaceHolder);
+        __builder.AddAttribute(1, "Value", Component.PlaceHolder);
         __builder.AddAttribute<Velranex.Core.Shared.General.LocalizedString>(2, "ValueChanged",
-            EventCallback.Factory.Create<Velranex.Core.Shared.General.LocalizedString>(this, (Func<Velranex.Core.Shared.General.LocalizedString, Task>)PlaceHolderChanged));
+            EventCallback.Factory.Create<Velranex.Core.Shared.General.LocalizedString>(this, PlaceHolderChanged));
         __builder.AddAttribute(3, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(4, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.PlaceHolder)));
-        __builder.AddAttribute(5, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(6, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.PlaceHolder));
+        __builder.AddAttribute(5, "Variant", Variant.Outlined);
+        __builder.AddAttribute(6, "Margin", Margin.Dense);
         __builder.AddAttribute(7, "FlagSize", 15);
         __builder.CloseComponent();
         __builder.OpenComponent<MudButton>(8);
         __builder.AddAttribute<MouseEventArgs>(9, "OnClick",
             EventCallback.Factory.Create<MouseEventArgs>(this, EditEnabledLogic));
         __builder.AddAttribute(10, "Class", "ml-2 mr-2 mb-2 pa-3");
-        __builder.AddAttribute(11, "Variant", (object)Variant.Filled);
-        __builder.AddAttribute(12, "Color", (object)Color.Primary);
+        __builder.AddAttribute(11, "Variant", Variant.Filled);
+        __builder.AddAttribute(12, "Color", Color.Primary);
         __builder.AddAttribute(13, "DropShadow", false);
-        __builder.AddAttribute(14, "ChildContent", (object)(RenderFragment)(__builder2 =>
+        __builder.AddAttribute(14, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(0,
-                LocalizationService.GetString(
-                    (Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.Enabled)));
+                LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Enabled));
         }));
         __builder.CloseComponent();
         __builder.OpenComponent<MudButton>(15);
         __builder.AddAttribute<MouseEventArgs>(16, "OnClick",
             EventCallback.Factory.Create<MouseEventArgs>(this, EditValidationLogic));
         __builder.AddAttribute(17, "Class", "ml-2 mr-2 mb-2 pa-3");
-        __builder.AddAttribute(18, "Variant", (object)Variant.Filled);
-        __builder.AddAttribute(19, "Color", (object)Color.Primary);
+        __builder.AddAttribute(18, "Variant", Variant.Filled);
+        __builder.AddAttribute(19, "Color", Color.Primary);
         __builder.AddAttribute(20, "DropShadow", false);
-        __builder.AddAttribute(21, "ChildContent", (object)(RenderFragment)(__builder2 =>
+        __builder.AddAttribute(21, "ChildContent", (RenderFragment)(__builder2 =>
         {
             __builder2.AddMarkupContent(0,
-                LocalizationService.GetString(
-                    (Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.Validation)));
+                LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Validation));
         }));
         __builder.CloseComponent();
     };
@@ -104,7 +101,7 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
     /// A pair of a localized label and the expression "value!=null", offered as an insertable
     /// snippet in the validation dialog.
     /// </summary>
-    protected (string, string) MustBeFilledSnippet => (LocalizationService.GetString((Expression<Func<CoreLanguageModel, string>>)(x => x.General.MustBeFilled)), "value!=null");
+    protected (string, string) MustBeFilledSnippet => (LocalizationService.GetString<CoreLanguageModel>(x => x.General.MustBeFilled), "value!=null");
 
     private async Task EditValidationLogic(MouseEventArgs c)
     {

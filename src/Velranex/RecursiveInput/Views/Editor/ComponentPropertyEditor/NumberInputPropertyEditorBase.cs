@@ -1,4 +1,3 @@
-using System.Linq.Expressions;
 using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor;
@@ -18,57 +17,57 @@ public abstract class NumberInputPropertyEditorBase<TComponent> : InputPropertyE
     protected RenderFragment NumberInputComponentBaseProperties => (RenderTreeBuilder __builder) =>
     {
         __builder.OpenComponent<EnumSelect<NumberInputComponent.NumberInputType, RecursiveInputEditorLanguageModel>>(0);
-        __builder.AddAttribute(1, "SelectedValue", (object)Component.InputType);
+        __builder.AddAttribute(1, "SelectedValue", Component.InputType);
         __builder.AddAttribute<NumberInputComponent.NumberInputType>(2, "SelectedValueChanged",
-            EventCallback.Factory.Create(this, (Func<NumberInputComponent.NumberInputType, Task>)InputTypeChanged));
+            EventCallback.Factory.Create<NumberInputComponent.NumberInputType>(this, InputTypeChanged));
         __builder.AddAttribute(3, "Class", "ml-2 mr-2 mb-2");
-        __builder.AddAttribute(4, "PopoverClass", (object)"popover-big-zindex");
+        __builder.AddAttribute(4, "PopoverClass", "popover-big-zindex");
         __builder.AddAttribute(5, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.ValueType)));
-        __builder.AddAttribute(6, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(7, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ValueType));
+        __builder.AddAttribute(6, "Variant", Variant.Outlined);
+        __builder.AddAttribute(7, "Margin", Margin.Dense);
         __builder.CloseComponent();
         // The nullable double fields let the user clear default, minimum or maximum, which stores
         // null and means no value set.
         __builder.OpenComponent<MudNumericField<double?>>(8);
-        __builder.AddAttribute(9, "Value", (object)Component.DefaultValue);
+        __builder.AddAttribute(9, "Value", Component.DefaultValue);
         __builder.AddAttribute<double?>(10, "ValueChanged",
-            EventCallback.Factory.Create(this, (Func<double?, Task>)DefaultValueChanged));
+            EventCallback.Factory.Create<double?>(this, DefaultValueChanged));
         __builder.AddAttribute(11, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(12, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.DefaultValue)));
-        __builder.AddAttribute(13, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(14, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.DefaultValue));
+        __builder.AddAttribute(13, "Variant", Variant.Outlined);
+        __builder.AddAttribute(14, "Margin", Margin.Dense);
         __builder.CloseComponent();
         __builder.OpenComponent<MudNumericField<double?>>(15);
-        __builder.AddAttribute(16, "Value", (object)Component.MinValue);
+        __builder.AddAttribute(16, "Value", Component.MinValue);
         __builder.AddAttribute<double?>(17, "ValueChanged",
-            EventCallback.Factory.Create(this, (Func<double?, Task>)MinValueChanged));
+            EventCallback.Factory.Create<double?>(this, MinValueChanged));
         __builder.AddAttribute(18, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(19, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.MinValue)));
-        __builder.AddAttribute(20, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(21, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.MinValue));
+        __builder.AddAttribute(20, "Variant", Variant.Outlined);
+        __builder.AddAttribute(21, "Margin", Margin.Dense);
         __builder.CloseComponent();
         __builder.OpenComponent<MudNumericField<double?>>(22);
-        __builder.AddAttribute(23, "Value", (object)Component.MaxValue);
+        __builder.AddAttribute(23, "Value", Component.MaxValue);
         __builder.AddAttribute<double?>(24, "ValueChanged",
-            EventCallback.Factory.Create(this, (Func<double?, Task>)MaxValueChanged));
+            EventCallback.Factory.Create<double?>(this, MaxValueChanged));
         __builder.AddAttribute(25, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(26, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.MaxValue)));
-        __builder.AddAttribute(27, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(28, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.MaxValue));
+        __builder.AddAttribute(27, "Variant", Variant.Outlined);
+        __builder.AddAttribute(28, "Margin", Margin.Dense);
         __builder.CloseComponent();
         __builder.OpenComponent<MudNumericField<int?>>(29);
-        __builder.AddAttribute(30, "Value", (object)Component.Decimals);
+        __builder.AddAttribute(30, "Value", Component.Decimals);
         __builder.AddAttribute<int?>(31, "ValueChanged",
-            EventCallback.Factory.Create(this, (Func<int?, Task>)DecimalsChanged));
+            EventCallback.Factory.Create<int?>(this, DecimalsChanged));
         __builder.AddAttribute(32, "Class", "ml-2 mr-2 mb-2");
         __builder.AddAttribute(33, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.Decimals)));
-        __builder.AddAttribute(34, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(35, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.Decimals));
+        __builder.AddAttribute(34, "Variant", Variant.Outlined);
+        __builder.AddAttribute(35, "Margin", Margin.Dense);
         __builder.CloseComponent();
     };
 

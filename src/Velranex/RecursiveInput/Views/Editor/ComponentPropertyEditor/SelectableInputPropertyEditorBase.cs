@@ -1,4 +1,3 @@
-using System.Linq.Expressions;
 using Velranex.Core.Views.Components.General.EnumSelect;
 using Velranex.RecursiveInput.Editor.Models.Language;
 using Velranex.RecursiveInput.Models.AbstractBases;
@@ -30,15 +29,15 @@ public abstract class SelectableInputPropertyEditorBase<TComponent> : InputPrope
     protected RenderFragment SelectableInputComponentBaseProperties => (RenderTreeBuilder __builder) =>
     {
         __builder.OpenComponent<EnumSelect<InputVariableType, RecursiveInputEditorLanguageModel>>(0);
-        __builder.AddAttribute(1, "SelectedValue", (object)Component.ItemsValueType);
+        __builder.AddAttribute(1, "SelectedValue", Component.ItemsValueType);
         __builder.AddAttribute<InputVariableType>(2, "SelectedValueChanged",
-            EventCallback.Factory.Create(this, (Func<InputVariableType, Task>)ItemsValueTypeChanged));
+            EventCallback.Factory.Create<InputVariableType>(this, ItemsValueTypeChanged));
         __builder.AddAttribute(3, "Class", "ml-2 mr-2 mb-2");
-        __builder.AddAttribute(4, "PopoverClass", (object)"popover-big-zindex");
+        __builder.AddAttribute(4, "PopoverClass", "popover-big-zindex");
         __builder.AddAttribute(5, "Label",
-            (object)LocalizationService.GetString((Expression<Func<RecursiveInputEditorLanguageModel, string>>)(x => x.SchemaEditor.ValueType)));
-        __builder.AddAttribute(6, "Variant", (object)Variant.Outlined);
-        __builder.AddAttribute(7, "Margin", (object)Margin.Dense);
+            LocalizationService.GetString<RecursiveInputEditorLanguageModel>(x => x.SchemaEditor.ValueType));
+        __builder.AddAttribute(6, "Variant", Variant.Outlined);
+        __builder.AddAttribute(7, "Margin", Margin.Dense);
         __builder.CloseComponent();
     };
 
