@@ -63,25 +63,25 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
         /// Opens the logic dialog on the button's current Enabled rule and stores the edited rule
         /// only when the dialog returns Ok, so a cancelled dialog leaves Enabled unchanged.
         /// </summary>
-        private async Task EditEnabledLogic(MouseEventArgs c)
+        private async Task EditEnabledLogic(MouseEventArgs _)
         {
-            (string Expression, string TrueResult)? allMandatoryInputsMustBeFilledJsSnippet = this.CreateAllMandatoryInputsMustBeFilledJsSnippet();
-            List<(string Expression, string TrueResult)>? result = null;
+            (string, string)? allMandatoryInputsMustBeFilledJsSnippet = this.CreateAllMandatoryInputsMustBeFilledJsSnippet();
+            List<(string, string)>? jsCodeSnippets = null;
             // When no "all mandatory inputs filled" snippet can be built, the snippets are
             // passed as null rather than as an empty list.
             if (allMandatoryInputsMustBeFilledJsSnippet != null)
             {
-                result = new () { allMandatoryInputsMustBeFilledJsSnippet.Value };
+                jsCodeSnippets = new () { allMandatoryInputsMustBeFilledJsSnippet.Value };
             }
             
-            (Core.Models.General.Popup.PopupDialogResult Result, ComponentLogic NewComponentLogic) = await OpenComponentLogicDialog(
+            (Core.Models.General.Popup.PopupDialogResult dialogResult, ComponentLogic logic) = await OpenComponentLogicDialog(
                 componentLogic: Component.Enabled,
                 readOnly: false,
-                jsCodesnippets: result);
+                jsCodesnippets: jsCodeSnippets);
             
-            if (Result is Core.Models.General.Popup.PopupDialogResult.Ok)
+            if (dialogResult is Core.Models.General.Popup.PopupDialogResult.Ok)
             {
-                Component.Enabled = NewComponentLogic;
+                Component.Enabled = logic;
                 await PropertyChanged.InvokeAsync();
             }
         }

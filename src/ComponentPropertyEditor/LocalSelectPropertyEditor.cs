@@ -68,7 +68,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             }
         }
 
-        private async Task EditItems(MouseEventArgs c)
+        private async Task EditItems(MouseEventArgs _)
         {
             // These keys are handed to SelectableItemDialog and must match its parameter names.
             var valueDic = new Dictionary<string, object>()

@@ -290,7 +290,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
 			label = new LocalizedString() { [localizationService.ChoseLanguage().TwoLetterISOLanguageName] = string.Empty };
 		}
 
-		async Task AddSelectableElement(MouseEventArgs c)
+		async Task AddSelectableElement(MouseEventArgs _)
 		{
 			// A label counts as missing when every language entry is null or empty; one filled
 			// language is enough.

@@ -182,7 +182,7 @@ public class TableViewPropertyEditor : PropertyEditorBase<TableComponent>
     /// the dialog is accepted. If the dialog edits the list in place, those edits may remain on the
     /// component after a cancel.
     /// </summary>
-    private async Task EditCellValues(MouseEventArgs c)
+    private async Task EditCellValues(MouseEventArgs _)
     {
         var parameters = new Dictionary<string, object>
         {

@@ -87,7 +87,7 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
     /// The component is left unchanged, and nothing is reported, unless the dialog is confirmed
     /// with OK.
     /// </summary>
-    private async Task EditEnabledLogic(MouseEventArgs c)
+    private async Task EditEnabledLogic(MouseEventArgs _)
     {
         (PopupDialogResult dialogResult, ComponentLogic logic) = await OpenComponentLogicDialog(Component.Enabled, false, null);
         if (dialogResult == PopupDialogResult.Ok)
@@ -103,7 +103,7 @@ public abstract class InputPropertyEditorBase<TComponent> : PropertyEditorBase<T
     /// </summary>
     protected (string, string) MustBeFilledSnippet => (LocalizationService.GetString<CoreLanguageModel>(x => x.General.MustBeFilled), "value!=null");
 
-    private async Task EditValidationLogic(MouseEventArgs c)
+    private async Task EditValidationLogic(MouseEventArgs _)
     {
         (PopupDialogResult dialogResult, ComponentLogic logic) = await OpenComponentLogicDialog(Component.Validation, false, new List<(string, string)> { MustBeFilledSnippet });
         if (dialogResult == PopupDialogResult.Ok)
