@@ -349,9 +349,8 @@ public class SchemaEditor : FendaRaComponentBase
                 selectedDropItem = null;    
             }
             
-            // IsNullOrWhiteSpace also covers the empty case. Blank JSON clears the schema: only
-            // toolbox items remain, and the parent receives null.
-            if (string.IsNullOrEmpty(schemaJsonCode) || string.IsNullOrWhiteSpace(schemaJsonCode))
+            // Blank JSON clears the schema: only toolbox items remain, and the parent receives null.
+            if (string.IsNullOrWhiteSpace(schemaJsonCode))
             {
                 dropItems = SchemaDropItemHelper.CreateToolboxItems(LocalizationService);
                 
@@ -387,7 +386,7 @@ public class SchemaEditor : FendaRaComponentBase
             await PopupService.ShowMessageDialog(new PopupSettings()
             {
                 Type = DialogType.Error,
-                Message = $"{e.Message}"
+                Message = e.Message
             });
         }
     }
@@ -831,8 +830,8 @@ public class SchemaEditor : FendaRaComponentBase
         }
         else
         {
-            builder.OpenComponent<global::Velranex.RecursiveInput.Editor.Views.EditorComponents.EditorComponent>(0);
-            builder.AddAttribute(1, nameof(global::Velranex.RecursiveInput.Editor.Views.EditorComponents.EditorComponent.DropItem), context);
+            builder.OpenComponent<EditorComponent>(0);
+            builder.AddAttribute(1, nameof(EditorComponent.DropItem), context);
             builder.CloseComponent();
         }
     };

@@ -219,7 +219,7 @@ namespace Velranex.RecursiveInput.Editor.Views.ComponentPropertyEditor
             // Trimming before both validation and storage means names that differ only by
             // surrounding whitespace are treated as duplicates.
             var newVariableNameTrimmed = newVariableName.Trim();
-            if (string.IsNullOrEmpty(newVariableNameTrimmed) || string.IsNullOrWhiteSpace(newVariableNameTrimmed))
+            if (string.IsNullOrWhiteSpace(newVariableNameTrimmed))
             {
                 await PopupService.ShowMessageDialog<CoreLanguageModel>(DialogType.Error, x => x.General.MustBeFilled, newVariableNameTrimmed);
                 return;
